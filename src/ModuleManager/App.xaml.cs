@@ -1,0 +1,10 @@
+using ShadowStream.LogHelper;
+using System.Windows;
+using ShadowStream;
+
+namespace ModuleManager
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using ModuleManager.Modules;
+
+namespace ShadowStream.Obejeckte
+{
+    /// <summary>
+    /// A named group of items, such as a media category or a playlist, optionally bound to a
+    /// WrapPanel.
+    /// </summary>
+    public class Catagory
+    {
+        public readonly string name;
+        // Wenn benötigt, fester Container
+        private WrapPanel wrapPanel;
+        private List<Item> items = new List<Item>();
+        private StringConversions conv = new StringConversions();
+        
+        public Catagory(string name)
+        {
+            this.name = name;
+        }
+
+        public Catagory(string name, WrapPanel wrapPanel)
+        {
+            this.name = name;
+            this.wrapPanel = wrapPanel;
+        }
+
+        public void addItem(Item item)
+        {
+            items.Add(item);
+        }
+
+        public void removeAllItems()
+        {
+            items.Clear();
+        }
+
+        public List<Item> getAllItems()
+        {
+            return items;
+        }
+
+        /// <summary>
+        /// Same effect as removeAllItems.
+        /// </summary>
+        public void clear()
+        {
+            items.Clear();
+        }
+
+        public void addItems(List<Item> items)
+        {
+            this.items.AddRange(items);
+        }
+
+
+
+        /// <summary>
+        /// Returns the index of the first item whose path contains the given URI's local path,
+        /// ignoring case, or -1. path must be an absolute URI or file path, or the Uri constructor
+        /// throws.
+        /// </summary>
+        public int contains(string path) {
+        int x = 0;
+
+            foreach (Item item in items) {
+
+                string pa = item?.getLink();          
+                string preFilePath = new Uri(path).LocalPath;
+
+                // Only the first backslash becomes a slash; "C:\a\b" becomes "C:/a\b".
+                preFilePath = conv.ReplaceFirst(preFilePath, '\\', '/');
+                Console.WriteLine($"Comparing link: '{pa}' with path: '{preFilePath}'");
+                // A substring match, so "a.mp4" also matches "aa.mp4".
+                if (!string.IsNullOrEmpty(pa) && pa.Contains(preFilePath, StringComparison.OrdinalIgnoreCase))
+                    return x;
+                x += 1;
+            }
+            return -1;
+        }
+
+        public WrapPanel getWrapPanel()
+        {
+            return wrapPanel;
+        }
+
+        public List<string> getLink()
+        {
+            return items.Select(item => item.getLink()).ToList();
+        }
+    }
+}

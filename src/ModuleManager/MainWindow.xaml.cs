@@ -84,9 +84,6 @@ public partial class MainWindow : Window
     {
         InitializeComponent();
         
-        LogIn logIn = new LogIn();
-        logIn.Show();
-        
         // Favorites is tied to the Home favorites panel, unlike the other categories, which are
         // created by name only.
         Favorites = new Obj.Catagory("Favorites", Favorites_Home);
@@ -143,6 +140,9 @@ public partial class MainWindow : Window
         vm = new ScanSettingsViewModel();
         DataContext = vm;
         AddRadioButtons();
+
+        // The log and progress windows stay open hidden, so closing this window ends the program.
+        Closed += (s, e) => Application.Current.Shutdown();
     }
 
     private void Createscan()

@@ -89,7 +89,7 @@ public partial class LogIn : Window
         if (sender is System.Windows.Controls.Button button && button.Tag is ModuleManager.Modules.ProfileManager.UserProfile profile)
         {
             ModuleManager.MainWindow main = new ModuleManager.MainWindow();
-            this.Hide();
+            this.Close();
             main.Show();
         }
     }

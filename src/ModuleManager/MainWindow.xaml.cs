@@ -19,6 +19,7 @@ using Microsoft.Win32;
 using ShadowStream.Views;
 using System.Threading;
 using file_finder__test;
+using FileScannerSmal;
 using ModuleManager.Modules;
 using Obj = ShadowStream.Obejeckte;
 using NotNORREVIA_SideProjecktForNorrevia_FreeTime;
@@ -138,6 +139,7 @@ public partial class MainWindow : Window
         }
 
         vm = new ScanSettingsViewModel();
+        vm.StateChanged += Vm_StateChanged;
         DataContext = vm;
         AddRadioButtons();
 
@@ -851,11 +853,9 @@ public partial class MainWindow : Window
 
         else {
 
-            // Marks a path as a series when it holds a standalone episode token. "Show - E05.mkv"
-            // matches, but "S01E05" does not, because no word boundary falls between "1" and "E".
-            string pattern = @"\b(E|EP|Ep|e|ep)\d+\b";
-
-            if (System.Text.RegularExpressions.Regex.IsMatch(_path, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            // Marks a path as a series by the scan's own rule, so "Show - E05.mkv" and "Show S01E05.mkv"
+            // are both looked up among the series.
+            if (VideoSeparator.IsSeries(_path))
             {
                 _category = "serie";
             }

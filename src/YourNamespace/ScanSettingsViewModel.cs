@@ -83,8 +83,8 @@ namespace YourNamespace
             RootPath = @"M:/Media";
 
             SelectPathCommand = new RelayCommand(o => { });
-            // Not awaited; Dirs fills later, and since it is a plain List, bound views are not
-            // told when drives are added.
+            // Not awaited; the scanner's task is already finished, so Dirs is filled before the
+            // constructor returns. It is a plain List, so bound views are not told of changes.
             InitializeAsync();
         }
 
@@ -105,11 +105,11 @@ namespace YourNamespace
         {
 
             // Compares the exact display strings; any other value is treated as a drive name.
-            if (SelectedOption == "scan all drives")
+            if (SelectedOption == "All drives")
             {
                 Option = 0;
             }
-            else if (SelectedOption == "direct path")
+            else if (SelectedOption == "Direct path")
             {
                 Option = 2;
             }

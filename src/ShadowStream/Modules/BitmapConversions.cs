@@ -28,11 +28,11 @@ namespace ShadowStream.Modules
 
         /// <summary>
         /// Re-encodes as PNG. GDI+ Bitmap needs its stream to stay open for the bitmap's lifetime,
-        /// and this one is disposed on return.
+        /// so the stream is left to the bitmap.
         /// </summary>
         public static Bitmap BitmapImageToBitmap(BitmapImage bitmapImage)
         {
-            using var outStream = new MemoryStream();
+            var outStream = new MemoryStream();
             BitmapEncoder enc = new PngBitmapEncoder();
             enc.Frames.Add(BitmapFrame.Create(bitmapImage));
             enc.Save(outStream);

@@ -8,16 +8,12 @@ namespace ShadowStream.Modules
     {
 
         /// <summary>
-        /// GDI+ keeps using the source stream, and here it is disposed at return, so the bitmap may
-        /// fail when drawn or saved later.
+        /// GDI+ keeps using the source stream, so the stream is left open to the bitmap.
         /// </summary>
         public Bitmap Base64StringToBitmap(string base64String)
         {
             byte[] imageBytes = Convert.FromBase64String(base64String);
-            using (var ms = new MemoryStream(imageBytes))
-            {
-                return new Bitmap(ms);
-            }
+            return new Bitmap(new MemoryStream(imageBytes));
         }
 
         /// <summary>

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ShadowStream.ObjecktForJason;
+using Xunit;
+
+namespace ShadowStream.Tests
+{
+    // Jason_Writer writes under the current folder, which these tests move to a folder of their
+    // own, away from the program's folder.
+    public class JasonWriterTests : IDisposable
+    {
+        private readonly string previousFolder = Environment.CurrentDirectory;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "jason-" + Guid.NewGuid().ToString("N"));
+
+        public JasonWriterTests()
+        {
+            Directory.CreateDirectory(folder);
+            Environment.CurrentDirectory = folder;
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = previousFolder;
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public async Task SavedListComesBackAndAListNeverSavedIsEmpty()
+        {
+            var writer = new Jason_Writer("Temp Data");
+            var muvies = new List<locJason>
+            {
+                new locJason { path = @"C:\Videos\a.mp4", imageData = "iVBORw0KGgo=", type = "Muvie" },
+                new locJason { path = @"M:/Media\b.mkv", imageData = null, type = "Muvie" }
+            };
+
+            await writer.SaveList("Muvies", muvies);
+            var loaded = await new Jason_Writer("Temp Data").LoadListAsync("Muvies");
+
+            Assert.Equal(muvies.Select(j => (j.path, j.imageData, j.type)), loaded.Select(j => (j.path, j.imageData, j.type)));
+            Assert.Empty(await writer.LoadListAsync("Series"));
+        }
+    }
+}

@@ -7,11 +7,6 @@ namespace ShadowStream
     {
         private DataBase dataBase = new DataBase();
 
-        public LogIn()
-        {
-            InitializeComponent();
-        }
-
         private void LogIn_Click(object sender, RoutedEventArgs e)
         {
             

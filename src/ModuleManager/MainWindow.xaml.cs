@@ -244,6 +244,12 @@ public partial class MainWindow : Window
         VideoView.Visibility = Visibility.Hidden;
     }
 
+    private void Log_Click(object sender, RoutedEventArgs e)
+    {
+        logWin.Show();
+        logWin.Activate();
+    }
+
     private void OnSettingsBtnClick(object sender, RoutedEventArgs e)
     {
         Close_Player();
@@ -1949,6 +1955,15 @@ public partial class MainWindow : Window
         int columns = Math.Max(1, (int)(panelWidth / childWidth));
 
         return columns;
+    }
+
+    private static T FindAncestor<T>(DependencyObject current) where T : DependencyObject
+    {
+        // Walks up the visual tree from the parent of current; null when no ancestor is a T.
+        current = VisualTreeHelper.GetParent(current);
+        while (current != null && current is not T)
+            current = VisualTreeHelper.GetParent(current);
+        return current as T;
     }
 
     private bool IsLeftmostInRow(int index, int columns)

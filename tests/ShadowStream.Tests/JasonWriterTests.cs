@@ -43,5 +43,26 @@ namespace ShadowStream.Tests
             Assert.Equal(muvies.Select(j => (j.path, j.imageData, j.type)), loaded.Select(j => (j.path, j.imageData, j.type)));
             Assert.Empty(await writer.LoadListAsync("Series"));
         }
+
+        [Fact]
+        public async Task SavedPlaylistIsNamedAndReadBackButTheLibraryListsAreNot()
+        {
+            Assert.NotEqual(Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd('/', '\\'), folder);
+            var writer = new Jason_Writer("Temp Data");
+            var playlist = new List<locJasonPlaylist>
+            {
+                new locJasonPlaylist { name = "a.mp4", type = "Muvie", path = @"C:\Videos\a.mp4" }
+            };
+            foreach (string list in new[] { "Muvies", "Series", "Photos", "Music" })
+                await writer.SaveList(list, new List<locJason>());
+            await writer.SavePlaylistListAsync("Favorit", playlist);
+
+            await writer.SavePlaylistListAsync("Evening", playlist);
+
+            var names = await new Jason_Writer("Temp Data").GetSavedPlaylistNamesAsync();
+            var loaded = await writer.LoadPlaylistListAsync(names.Single());
+            Assert.Equal("Evening", names.Single());
+            Assert.Equal(playlist.Select(p => (p.name, p.type, p.path)), loaded.Select(p => (p.name, p.type, p.path)));
+        }
     }
 }

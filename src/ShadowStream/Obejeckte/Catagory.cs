@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ModuleManager.Modules;
 
 namespace ShadowStream.Obejeckte
 {
@@ -17,7 +16,6 @@ namespace ShadowStream.Obejeckte
         // Wenn benötigt, fester Container
         private WrapPanel wrapPanel;
         private List<Item> items = new List<Item>();
-        private StringConversions conv = new StringConversions();
         
         public Catagory(string name)
         {
@@ -61,9 +59,9 @@ namespace ShadowStream.Obejeckte
 
 
         /// <summary>
-        /// Returns the index of the first item whose path contains the given URI's local path,
-        /// ignoring case, or -1. path must be an absolute URI or file path, or the Uri constructor
-        /// throws.
+        /// Returns the index of the first item whose path is the given URI's local path, ignoring
+        /// case and the kind of slash, or -1. path must be an absolute URI or file path, or the
+        /// Uri constructor throws.
         /// </summary>
         public int contains(string path) {
         int x = 0;
@@ -73,11 +71,11 @@ namespace ShadowStream.Obejeckte
                 string pa = item?.getLink();          
                 string preFilePath = new Uri(path).LocalPath;
 
-                // Only the first backslash becomes a slash; "C:\a\b" becomes "C:/a\b".
-                preFilePath = conv.ReplaceFirst(preFilePath, '\\', '/');
+                // Both paths are compared with every backslash as a slash, so "M:/Media\a.mp4",
+                // "C:\Videos\a.mp4" and the player's local paths of the same files are equal.
+                preFilePath = preFilePath.Replace('\\', '/');
                 Console.WriteLine($"Comparing link: '{pa}' with path: '{preFilePath}'");
-                // A substring match, so "a.mp4" also matches "aa.mp4".
-                if (!string.IsNullOrEmpty(pa) && pa.Contains(preFilePath, StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrEmpty(pa) && string.Equals(pa.Replace('\\', '/'), preFilePath, StringComparison.OrdinalIgnoreCase))
                     return x;
                 x += 1;
             }

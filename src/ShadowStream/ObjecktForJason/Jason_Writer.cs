@@ -89,13 +89,9 @@ namespace ShadowStream.ObjecktForJason
         }
 
 
-        /// <summary>
-        /// Reads BaseDirectory rather than the CurrentDirectory used by the constructor, so this
-        /// only finds the saved files when both are the same folder.
-        /// </summary>
         public async Task<List<string>> GetSavedPlaylistNamesAsync()
         {
-            string playlistFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp Data");
+            string playlistFolder = _folderPath;
 
             if (!Directory.Exists(playlistFolder))
                 return new List<string>();

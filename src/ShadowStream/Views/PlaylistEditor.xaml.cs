@@ -10,7 +10,7 @@ namespace ShadowStream.Views
     {
         /// <summary>
         /// The category list shared with the main window; items shown here are the same objects, so
-        /// IsAdded flags stay on them.
+        /// each category shown sets their IsAdded flags afresh from the edited list.
         /// </summary>
         private readonly ObservableCollection<Catagory> _sharedList;
         private Catagory _selectedCatagory;
@@ -68,21 +68,10 @@ namespace ShadowStream.Views
 
 
 
-                // Marks items already in the edited playlist by matching on file name only, so the
-                // same name in different folders also gets ticked.
-                if (existingCatagory != null)
-                {
-
-                    foreach (Item item in selectedCatagory.getAllItems()) {
-                        foreach (Item existItem in existingCatagory.getAllItems()) {
-
-                            // Flags are only ever set here, never cleared, so ticks from an
-                            // earlier opening remain.
-                            if (item.Name == existItem.Name) item.IsAdded = true;
-                        };
-                    }
-                    
-                    
+                // Ticks exactly the items of the edited playlist, matched by path; a new playlist
+                // starts with none ticked.
+                foreach (Item item in selectedCatagory.getAllItems()) {
+                    item.IsAdded = existingCatagory != null && existingCatagory.getAllItems().Any(existItem => existItem.Path == item.Path);
                 }
 
                 ItemDataGrid.ItemsSource = selectedCatagory.getAllItems();
@@ -106,7 +95,7 @@ namespace ShadowStream.Views
 
         private void Photo_Click(object sender, RoutedEventArgs e)
         {
-            ShowSublist("Photo");
+            ShowSublist("Photos");
         }
 
         private void Music_Click(object sender, RoutedEventArgs e)

@@ -1170,7 +1170,7 @@ public partial class MainWindow : Window
                             string timeStr = msg.Substring("Time:".Length);
                             if (double.TryParse(timeStr, out double positionSeconds))
                             {
-                                _mediaPlayer.Time = (long)(Convert.ToInt32(timeStr));
+                                _mediaPlayer.Time = (long)(positionSeconds * 1000);
                             }
                             else
                             {

@@ -23,7 +23,11 @@ namespace file_finder__test
 
         public Task<(List<string> series, List<string> movies)> SeparateVideosAsync(List<string> videos)
         {
-            return Task.Run(() => (videos.Where(IsSeries).ToList(), videos.Where(video => !IsSeries(video)).ToList()));
+            return Task.Run(() =>
+            {
+                var bySeries = videos.ToLookup(IsSeries);
+                return (bySeries[true].ToList(), bySeries[false].ToList());
+            });
         }
     }
 }

@@ -512,6 +512,15 @@ public partial class MainWindow : Window
             log.Log("scan finished");
 
             var jasonWriter = new Jason_Writer("Temp Data");
+            // "No" keeps the existing items, so each file keeps its saved entries before the new
+            // ones.
+            if (result == MessageBoxResult.No)
+            {
+                muviesJS.InsertRange(0, await jasonWriter.LoadListAsync("Muvies"));
+                seriesJS.InsertRange(0, await jasonWriter.LoadListAsync("Series"));
+                photosJS.InsertRange(0, await jasonWriter.LoadListAsync("Photos"));
+                musicJS.InsertRange(0, await jasonWriter.LoadListAsync("Music"));
+            }
             // The four category files are written concurrently, each under its own name in the
             // same folder.
             var tasks = new List<Task>()

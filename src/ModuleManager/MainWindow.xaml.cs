@@ -101,6 +101,9 @@ public partial class MainWindow : Window
             Interval = TimeSpan.FromSeconds(1)
         };
         _progressTimer.Tick += ProgressTimer_Tick;
+        // The tick stops the timer on a pause, so every start or resume starts it again. LibVLC
+        // raises Playing on its own thread.
+        _mediaPlayer.Playing += (s, e) => Dispatcher.BeginInvoke(new Action(StartProgressTimer));
 
 
         bool foundBluetooth = false;
@@ -904,7 +907,7 @@ public partial class MainWindow : Window
             return;
         }
 
-        Media? media = null;
+        string mediaLink = null;
 
         int finalIndex = 0;
         if (next)
@@ -915,26 +918,27 @@ public partial class MainWindow : Window
                 var itemNext = items[index + 1];
                 var link = itemNext?.getLink();
                 if (!String.IsNullOrEmpty(link))
-                    media = new Media(_libVLC, link);
+                    mediaLink = link;
             }
         }
 
         if (!next)
         {
             // Prev wraps from the first item to the last one. Next has no such wrap, so at the
-            // last item media stays null and the message box below is shown.
+            // last item mediaLink stays null and the message box below is shown.
             var itemIndex = (index - 1 >= 0) ? index - 1 : items.Count - 1;
             var itemNext = items[itemIndex];
             finalIndex = itemIndex;
             var link = itemNext?.getLink();
             Console.WriteLine(link);
             if (!String.IsNullOrEmpty(link))
-                media = new Media(_libVLC, link);
+                mediaLink = link;
         }
 
-        if (media != null)
+        if (mediaLink != null)
         {
-            _mediaPlayer.Play(media);
+            // PlayVideo parses the neighbour, so the slider gets its length.
+            PlayVideo(mediaLink);
             // finalIndex was set in whichever branch produced the media, so the title matches the
             // item that is now playing.
             title.Text = items[finalIndex].Name.ToString();

@@ -8,8 +8,8 @@ using System.Windows.Threading;
 
 /// <summary>
 /// Produces a small thumbnail of a video by playing it muted, seeking and taking a VLC snapshot
-/// into a temp file. Blocks the calling thread for at least 1.5 seconds, so call it off the UI
-/// thread.
+/// into a temp file. Blocks the calling thread for at least 1.5 seconds when the video plays, so
+/// call it off the UI thread.
 /// </summary>
 public static class VideoFrameExtractor
 {
@@ -19,9 +19,8 @@ public static class VideoFrameExtractor
         {
             Core.Initialize();
 
-            // GetTempFileName creates an empty file, and the snapshot goes to that name plus
-            // ".png", so two files are left in the temp folder.
-            string tempPath = Path.GetTempFileName() + ".png";
+            // A random name in the temp folder; only the snapshot itself is written there.
+            string tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
 
             using (var libVLC = new LibVLC("--no-xlib"))
             using (var media = new Media(libVLC, videoPath, FromType.FromPath))
@@ -31,8 +30,13 @@ public static class VideoFrameExtractor
                 mediaPlayer.Volume = 0;
 
                 // Warte, bis Video wirklich abspielt
-                while (!mediaPlayer.IsPlaying)
+                // A file that cannot be played ends in the error state, and any other stall gives
+                // up after 10 seconds; both give no thumbnail.
+                var giveUpAt = DateTime.Now.AddSeconds(10);
+                while (!mediaPlayer.IsPlaying && mediaPlayer.State != VLCState.Error && DateTime.Now < giveUpAt)
                     System.Threading.Thread.Sleep(10);
+                if (!mediaPlayer.IsPlaying)
+                    return null;
 
                 // Seeks to 6666 ms; a seek only takes effect once playback has started, hence the
                 // wait loop above.
@@ -72,6 +76,10 @@ public static class VideoFrameExtractor
 
                 mediaPlayer.Stop();
             }
+
+            // Not awaited; the file is deleted about one minute later, also when it is empty or
+            // cannot be read, and any failure is only logged.
+            DeleteFileLaterAsync(tempPath, 60000);
 
             if (!File.Exists(tempPath))
             {
@@ -120,9 +128,6 @@ public static class VideoFrameExtractor
                 }
             });
 
-            // Not awaited; the file is deleted about one minute later and any failure is only
-            // logged.
-            DeleteFileLaterAsync(tempPath, 60000);
             return bitmap;
         }
         catch (Exception ex)

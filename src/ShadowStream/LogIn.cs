@@ -123,6 +123,8 @@ public partial class LogIn : Window
             newProfilePic = new ShadowStream.Modules.GrafikModules.GenerateImage().Generate(name);
             BitmapImage = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(newProfilePic);
         }
+        // BitmapImage holds its own copy of the picture, so the bitmap and its file are released.
+        newProfilePic.Dispose();
 
         // The profile is saved before the main window opens.
         ModuleManager.Modules.ProfileManager.SaveUserProfile(new ModuleManager.Modules.ProfileManager.UserProfile(name, BitmapImage));

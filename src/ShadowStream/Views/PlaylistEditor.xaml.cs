@@ -140,6 +140,12 @@ namespace ShadowStream.Views
                     Console.WriteLine(item.Name);
                 }
             };
+            // Favourites of the other categories stay; only the shown category was edited.
+            foreach (var item in existingCatagory.getAllItems())
+            {
+                if (!_selectedCatagory.getAllItems().Any(shown => shown.Path == item.Path))
+                    newCatagory.addItem(item);
+            }
 
             // The second argument marks this as an edit of the favourites list rather than a new
             // playlist.

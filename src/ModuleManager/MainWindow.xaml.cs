@@ -192,7 +192,7 @@ public partial class MainWindow : Window
     private void OnItemNextButtonClick(object sender, RoutedEventArgs e)
     {
         setStrings();
-        switch (_category.ToLower())
+        switch (_category?.ToLower())
         {
             case "muvie":
                 videoArrows(ref Muvie,true);
@@ -212,7 +212,7 @@ public partial class MainWindow : Window
     private void OnItemPriorButtonClick(object sender, RoutedEventArgs e)
     {
         setStrings();
-        switch (_category.ToLower())
+        switch (_category?.ToLower())
         {
             case "muvie":
                 videoArrows(ref Muvie, false);
@@ -380,10 +380,10 @@ public partial class MainWindow : Window
             }
 
 
-            // The total counts every classified file, and each ItemCreater task adds one step to
+            // The total counts every file left to load, and each ItemCreater task adds one step to
             // it.
             progressScann =
-                new ProgressBar("ImageGen", musicFiles.Count + videoFiles.Count + photoFiles.Count);
+                new ProgressBar("ImageGen", musicFiles.Count + movies.Count + series.Count + photoFiles.Count);
             progressScann.Show();
             videoFiles = null;
             log.Log("files sorted");
@@ -850,6 +850,10 @@ public partial class MainWindow : Window
             Console.WriteLine("Now Playing Path: " + _path);
         }
 
+        // Nothing has been played yet, so there is no item to move on from.
+        if (_path == null)
+            return;
+
         // Stops the current item before Prev/Next starts the neighbour, so two media are never
         // queued on the one player.
         if (_mediaPlayer.IsPlaying)
@@ -955,7 +959,7 @@ public partial class MainWindow : Window
         VideoView.Visibility = Visibility.Hidden;
     }
 
-    public void RecivePlaylist(Obj.Catagory items)
+    public async void RecivePlaylist(Obj.Catagory items)
     {
         // The new playlist is kept in memory first; the popup is closed, then the list is written
         // under the playlist name.
@@ -975,11 +979,20 @@ public partial class MainWindow : Window
             i++;
         }
 
-        jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
+        try
+        {
+            await jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
+        }
+        catch (Exception ex)
+        {
+            MessageBox.Show("Failed to save the playlist:\n" + ex.Message, "Error", MessageBoxButton.OK,
+                MessageBoxImage.Error);
+            log.Error($"Saving playlist {items.name} failed: {ex}");
+        }
         Console.WriteLine("wrote" + items.name);
     }
 
-    public void RecivePlaylist(Obj.Catagory items, bool favorite)
+    public async void RecivePlaylist(Obj.Catagory items, bool favorite)
     {
         if (favorite)
         {
@@ -1022,7 +1035,16 @@ public partial class MainWindow : Window
             i++;
         }
 
-        jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
+        try
+        {
+            await jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
+        }
+        catch (Exception ex)
+        {
+            MessageBox.Show("Failed to save the playlist:\n" + ex.Message, "Error", MessageBoxButton.OK,
+                MessageBoxImage.Error);
+            log.Error($"Saving playlist {items.name} failed: {ex}");
+        }
         Console.WriteLine("faf updated");
         // Invoke is used because this overload can be called from outside the UI thread, and the
         // Home panels have to be rebuilt there.
@@ -1159,7 +1181,7 @@ public partial class MainWindow : Window
                     case "Vol -":
                         // Volume moves in steps of 10 and stops at 10 going down and at 100 going
                         // up. From 5, "Vol -" sets 10; from 95, "Vol +" sets 100.
-                        if (_mediaPlayer.Volume > 10)
+                        if (_mediaPlayer.Volume > 20)
                             _mediaPlayer.Volume -=10;
 
                         else

@@ -63,6 +63,9 @@ namespace ShadowStream.Tests
             var loaded = await writer.LoadPlaylistListAsync(names.Single());
             Assert.Equal("Evening", names.Single());
             Assert.Equal(playlist.Select(p => (p.name, p.type, p.path)), loaded.Select(p => (p.name, p.type, p.path)));
+            // The favourites are saved as a playlist and read back as a library list, as
+            // MainWindow.LoadSavedData reads them.
+            Assert.Equal(@"C:\Videos\a.mp4", (await writer.LoadListAsync("Favorit")).Single().path);
         }
     }
 }

@@ -979,16 +979,7 @@ public partial class MainWindow : Window
             i++;
         }
 
-        try
-        {
-            await jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
-        }
-        catch (Exception ex)
-        {
-            MessageBox.Show("Failed to save the playlist:\n" + ex.Message, "Error", MessageBoxButton.OK,
-                MessageBoxImage.Error);
-            log.Error($"Saving playlist {items.name} failed: {ex}");
-        }
+        await SavePlaylist(jasonWriter, items.name, locPlaylist);
         Console.WriteLine("wrote" + items.name);
     }
 
@@ -1035,16 +1026,7 @@ public partial class MainWindow : Window
             i++;
         }
 
-        try
-        {
-            await jasonWriter.SavePlaylistListAsync(items.name, locPlaylist);
-        }
-        catch (Exception ex)
-        {
-            MessageBox.Show("Failed to save the playlist:\n" + ex.Message, "Error", MessageBoxButton.OK,
-                MessageBoxImage.Error);
-            log.Error($"Saving playlist {items.name} failed: {ex}");
-        }
+        await SavePlaylist(jasonWriter, items.name, locPlaylist);
         Console.WriteLine("faf updated");
         // Invoke is used because this overload can be called from outside the UI thread, and the
         // Home panels have to be rebuilt there.
@@ -1054,6 +1036,23 @@ public partial class MainWindow : Window
         foreach (Obj.Item VARIABLE in items.getAllItems())
         {
             Console.WriteLine(VARIABLE.Name);
+        }
+    }
+
+    /// <summary>
+    /// Writes the playlist under its name; a failure is shown and logged.
+    /// </summary>
+    private async Task SavePlaylist(Jason_Writer jasonWriter, string name, List<locJasonPlaylist> locPlaylist)
+    {
+        try
+        {
+            await jasonWriter.SavePlaylistListAsync(name, locPlaylist);
+        }
+        catch (Exception ex)
+        {
+            MessageBox.Show("Failed to save the playlist:\n" + ex.Message, "Error", MessageBoxButton.OK,
+                MessageBoxImage.Error);
+            log.Error($"Saving playlist {name} failed: {ex}");
         }
     }
 

@@ -141,9 +141,10 @@ namespace ShadowStream.Views
                 }
             };
             // Favourites of the other categories stay; only the shown category was edited.
+            var shownPaths = _selectedCatagory.getLink();
             foreach (var item in existingCatagory.getAllItems())
             {
-                if (!_selectedCatagory.getAllItems().Any(shown => shown.Path == item.Path))
+                if (!shownPaths.Contains(item.Path))
                     newCatagory.addItem(item);
             }
 

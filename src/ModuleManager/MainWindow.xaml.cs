@@ -66,7 +66,7 @@ public partial class MainWindow : Window
     private LibVLCSharp.Shared.MediaPlayer _mediaPlayer;
 
     private ProgressBar progressScann;
-    private NotNORREVIA_SideProjecktForNorrevia_FreeTime.BluetoothServer Server1;
+    private NotNORREVIA_SideProjecktForNorrevia_FreeTime.BluetoothServer bluetoothServer;
     ModuleManager.Modules.StringConversions stringConversions = new ModuleManager.Modules.StringConversions();
 
     private async void MainWindow_Loaded(object sender, RoutedEventArgs e)
@@ -136,9 +136,9 @@ public partial class MainWindow : Window
         // Blocks the constructor until the drive roots are known, because dirs has to be filled
         // before the settings radio buttons are built from the view model.
         findAllRoots.Wait();
-        foreach (string VARIABLE in findAllRoots.Result)
+        foreach (string root in findAllRoots.Result)
         {
-            dirs.Add(VARIABLE);
+            dirs.Add(root);
         }
 
         vm = new ScanSettingsViewModel();
@@ -155,26 +155,26 @@ public partial class MainWindow : Window
         int i = 0;
         // The array is sized to the total number of extensions, 2 + 2 + 1 = 5 with the lists
         // above. The three loops fill it in order video, music, photo.
-        string[] allFiles = new string[suportedMusicFiles.Count + suportedVidioFiles.Count + suportedPhotoFiles.Count];
-        foreach (string VARIABLE in suportedVidioFiles)
+        string[] allExtensions = new string[suportedMusicFiles.Count + suportedVidioFiles.Count + suportedPhotoFiles.Count];
+        foreach (string extension in suportedVidioFiles)
         {
-            allFiles[i] = VARIABLE;
+            allExtensions[i] = extension;
             i++;
         }
 
-        foreach (string VARIABLE in suportedMusicFiles )
+        foreach (string extension in suportedMusicFiles )
         {
-            allFiles[i] = VARIABLE;
+            allExtensions[i] = extension;
             i++;
         }
 
-        foreach (string VARIABLE in suportedPhotoFiles)
+        foreach (string extension in suportedPhotoFiles)
         {
-            allFiles[i] = VARIABLE;
+            allExtensions[i] = extension;
             i++;
         }
 
-        fileScanner = new FileScanner(allFiles);
+        fileScanner = new FileScanner(allExtensions);
     }
     
 
@@ -292,9 +292,9 @@ public partial class MainWindow : Window
             switch (option)
             {
                 case 0:
-                    foreach (var VARIABLE in dirs)
+                    foreach (var dir in dirs)
                     {
-                        var tmpFiles = await fileScanner.ScanDriveParallel(VARIABLE);
+                        var tmpFiles = await fileScanner.ScanDriveParallel(dir);
                         files.AddRange(tmpFiles);
                     }
 
@@ -338,40 +338,40 @@ public partial class MainWindow : Window
             if (result == MessageBoxResult.No)
             {
                 var tmpItems = new List<string>();
-                foreach (var VARIABLE in musicFiles)
+                foreach (var file in musicFiles)
                 {
-                    if (!Music.getLink().Contains(VARIABLE))
-                        tmpItems.Add(VARIABLE);
+                    if (!Music.getLink().Contains(file))
+                        tmpItems.Add(file);
                 }
 
                 musicFiles.Clear();
                 musicFiles.AddRange(tmpItems);
                 tmpItems.Clear();
 
-                foreach (var VARIABLE in series)
+                foreach (var file in series)
                 {
-                    if (!Serie.getLink().Contains(VARIABLE))
-                        tmpItems.Add(VARIABLE);
+                    if (!Serie.getLink().Contains(file))
+                        tmpItems.Add(file);
                 }
 
                 series.Clear();
                 series.AddRange(tmpItems);
                 tmpItems.Clear();
 
-                foreach (var VARIABLE in movies)
+                foreach (var file in movies)
                 {
-                    if (!Muvie.getLink().Contains(VARIABLE))
-                        tmpItems.Add(VARIABLE);
+                    if (!Muvie.getLink().Contains(file))
+                        tmpItems.Add(file);
                 }
 
                 movies.Clear();
                 movies.AddRange(tmpItems);
                 tmpItems.Clear();
 
-                foreach (var VARIABLE in photoFiles)
+                foreach (var file in photoFiles)
                 {
-                    if (!Photo.getLink().Contains(VARIABLE))
-                        tmpItems.Add(VARIABLE);
+                    if (!Photo.getLink().Contains(file))
+                        tmpItems.Add(file);
                 }
 
                 photoFiles.Clear();
@@ -969,13 +969,13 @@ public partial class MainWindow : Window
         List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
         int i;
         i = 0;
-        foreach (var VARIABLE in items.getAllItems())
+        foreach (var item in items.getAllItems())
         {
             locPlaylist.Add(new locJasonPlaylist());
 
-            locPlaylist[i].name = VARIABLE.Name;
-            locPlaylist[i].path = VARIABLE.Path;
-            locPlaylist[i].type = VARIABLE.Type;
+            locPlaylist[i].name = item.Name;
+            locPlaylist[i].path = item.Path;
+            locPlaylist[i].type = item.Type;
             i++;
         }
 
@@ -996,14 +996,14 @@ public partial class MainWindow : Window
         else
         {
             // Playlists are matched by name, and only the first one with that name is replaced.
-            foreach (var VARIABLE in _playlists.SharedRefs)
+            foreach (var playlist in _playlists.SharedRefs)
             {
-                if (VARIABLE.name == items.name)
+                if (playlist.name == items.name)
                 {
-                    VARIABLE.clear();
+                    playlist.clear();
                     foreach (var item in items.getAllItems())
                     {
-                        VARIABLE.addItem(item);
+                        playlist.addItem(item);
                     }
 
                     break;
@@ -1016,13 +1016,13 @@ public partial class MainWindow : Window
         List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
         int i;
         i = 0;
-        foreach (var VARIABLE in items.getAllItems())
+        foreach (var item in items.getAllItems())
         {
             locPlaylist.Add(new locJasonPlaylist());
 
-            locPlaylist[i].name = VARIABLE.Name;
-            locPlaylist[i].path = VARIABLE.Path;
-            locPlaylist[i].type = VARIABLE.Type;
+            locPlaylist[i].name = item.Name;
+            locPlaylist[i].path = item.Path;
+            locPlaylist[i].type = item.Type;
             i++;
         }
 
@@ -1033,9 +1033,9 @@ public partial class MainWindow : Window
         if (favorite)
             Application.Current.Dispatcher.Invoke(() => { MenueItems(); });
 
-        foreach (Obj.Item VARIABLE in items.getAllItems())
+        foreach (Obj.Item item in items.getAllItems())
         {
-            Console.WriteLine(VARIABLE.Name);
+            Console.WriteLine(item.Name);
         }
     }
 
@@ -1089,13 +1089,13 @@ public partial class MainWindow : Window
 
     private void InitBluetoothServer()
     {
-        Server1 = new NotNORREVIA_SideProjecktForNorrevia_FreeTime.BluetoothServer();
-        Server1.ClientConnected += () =>
+        bluetoothServer = new NotNORREVIA_SideProjecktForNorrevia_FreeTime.BluetoothServer();
+        bluetoothServer.ClientConnected += () =>
         {
             Dispatcher.Invoke(() => MessageBox.Show("🔗 Client connected!"));
         };
 
-        Server1.MessageReceived += msg =>
+        bluetoothServer.MessageReceived += msg =>
         {
             // Messages arrive on the server thread, so all UI work is queued onto the dispatcher.
             this.Dispatcher.BeginInvoke(new Action(() =>
@@ -1221,17 +1221,17 @@ public partial class MainWindow : Window
                 Console.WriteLine(msg + ":recived");
             }));
             // The echo is sent from the receiving thread, before the UI has handled the message.
-            Server1.SendMessage("Echo: " + msg.Trim());
+            bluetoothServer.SendMessage("Echo: " + msg.Trim());
         };
 
-        Server1.ErrorOccurred += err =>
+        bluetoothServer.ErrorOccurred += err =>
         {
             Dispatcher.Invoke(() => MessageBox.Show("⚠️ Error: " + err));
         };
 
         // A background thread does not keep the process alive, so Shutdown can end the app while
         // Init is still blocking.
-        Thread serverThread = new Thread(() => Server1.Init())
+        Thread serverThread = new Thread(() => bluetoothServer.Init())
         {
             IsBackground = true
         };
@@ -1621,7 +1621,7 @@ public partial class MainWindow : Window
         {
             int volume =  Convert.ToInt32(slider.Value);
             _mediaPlayer.Volume =volume;
-            Server1?.SendMessage("Vol=" + volume.ToString());
+            bluetoothServer?.SendMessage("Vol=" + volume.ToString());
             log.Log("VolumeChanged");
         }
     }
@@ -1644,8 +1644,8 @@ public partial class MainWindow : Window
         // The player reports milliseconds and the slider works in seconds: 65432 ms shows as 65.
         itemProgress.Value = timeStap/1000;
         itemProgressVisual.Value = itemProgress.Value;
-        if (Server1 != null)
-            Server1.SendMessage("Progress=" + itemProgress.Value.ToString());
+        if (bluetoothServer != null)
+            bluetoothServer.SendMessage("Progress=" + itemProgress.Value.ToString());
     }
 
     private void ProgressBarValueChange()

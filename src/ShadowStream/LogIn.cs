@@ -98,7 +98,7 @@ public partial class LogIn : Window
     {
         string? name = NewProfileName.Text;
         System.Drawing.Bitmap newProfilePic;
-        System.Windows.Media.Imaging.BitmapImage BitmapImage;
+        System.Windows.Media.Imaging.BitmapImage bitmapImage;
 
         // An empty or whitespace name throws on purpose, so that case and a failing image path
         // both end up in the generated-picture branch.
@@ -109,7 +109,7 @@ public partial class LogIn : Window
                 // The path text box is read as an image file; a missing or unreadable file throws
                 // and falls through to the generated picture.
                 newProfilePic = new System.Drawing.Bitmap(NewProfilePath.Text);
-                BitmapImage = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(newProfilePic);
+                bitmapImage = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(newProfilePic);
             }
             else
             {
@@ -121,13 +121,13 @@ public partial class LogIn : Window
             // A picture is always produced here, so the profile is saved with an image even when
             // loading the chosen file failed.
             newProfilePic = new ShadowStream.Modules.GrafikModules.GenerateImage().Generate(name);
-            BitmapImage = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(newProfilePic);
+            bitmapImage = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(newProfilePic);
         }
         // BitmapImage holds its own copy of the picture, so the bitmap and its file are released.
         newProfilePic.Dispose();
 
         // The profile is saved before the main window opens.
-        ModuleManager.Modules.ProfileManager.SaveUserProfile(new ModuleManager.Modules.ProfileManager.UserProfile(name, BitmapImage));
+        ModuleManager.Modules.ProfileManager.SaveUserProfile(new ModuleManager.Modules.ProfileManager.UserProfile(name, bitmapImage));
 
         ModuleManager.MainWindow main = new ModuleManager.MainWindow();
         main.Show();

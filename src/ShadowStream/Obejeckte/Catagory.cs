@@ -64,20 +64,20 @@ namespace ShadowStream.Obejeckte
         /// Uri constructor throws.
         /// </summary>
         public int contains(string path) {
-        int x = 0;
+        int index = 0;
 
             foreach (Item item in items) {
 
-                string pa = item?.getLink();          
+                string link = item?.getLink();          
                 string preFilePath = new Uri(path).LocalPath;
 
                 // Both paths are compared with every backslash as a slash, so "M:/Media\a.mp4",
                 // "C:\Videos\a.mp4" and the player's local paths of the same files are equal.
                 preFilePath = preFilePath.Replace('\\', '/');
-                Console.WriteLine($"Comparing link: '{pa}' with path: '{preFilePath}'");
-                if (!string.IsNullOrEmpty(pa) && string.Equals(pa.Replace('\\', '/'), preFilePath, StringComparison.OrdinalIgnoreCase))
-                    return x;
-                x += 1;
+                Console.WriteLine($"Comparing link: '{link}' with path: '{preFilePath}'");
+                if (!string.IsNullOrEmpty(link) && string.Equals(link.Replace('\\', '/'), preFilePath, StringComparison.OrdinalIgnoreCase))
+                    return index;
+                index += 1;
             }
             return -1;
         }

@@ -96,7 +96,7 @@ public static class VideoFrameExtractor
 
             // BitmapImage must be created on the UI dispatcher. OnLoad reads the stream fully
             // before it is disposed, and Freeze lets the image be used from other threads.
-            var bitmap = Application.Current.Dispatcher.Invoke(() =>
+            return Application.Current.Dispatcher.Invoke(() =>
             {
                 try
                 {
@@ -127,8 +127,6 @@ public static class VideoFrameExtractor
                     throw new Exception("Failed to load snapshot image.", ex);
                 }
             });
-
-            return bitmap;
         }
         catch (Exception ex)
         {

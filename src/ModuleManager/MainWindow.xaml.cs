@@ -71,7 +71,7 @@ public partial class MainWindow : Window
 
     private async void MainWindow_Loaded(object sender, RoutedEventArgs e)
     {
-        ((UIElement)this.FirstCat)?.Focus();
+        this.FirstCat?.Focus();
         
         // Yielding lets the window finish its first layout before the saved library is loaded and
         // its panels are built.
@@ -294,19 +294,15 @@ public partial class MainWindow : Window
                 case 0:
                     foreach (var dir in dirs)
                     {
-                        var tmpFiles = await fileScanner.ScanDriveParallel(dir);
-                        files.AddRange(tmpFiles);
+                        files.AddRange(await fileScanner.ScanDriveParallel(dir));
                     }
 
                     break;
                 case 1:
-                    var tmpFiles1 = await fileScanner.ScanDriveParallel(dirs[specificOption]);
-                    files.AddRange(tmpFiles1);
+                    files.AddRange(await fileScanner.ScanDriveParallel(dirs[specificOption]));
                     break;
                 case 2:
-                    string path = rootPath;
-                    var tmpFiles2 = await fileScanner.ScanDriveParallel(path);
-                    files.AddRange(tmpFiles2);
+                    files.AddRange(await fileScanner.ScanDriveParallel(rootPath));
                     break;
                 default: break;
             }
@@ -404,8 +400,7 @@ public partial class MainWindow : Window
                 {
                     try
                     {
-                        var bit1 = ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image);
-                        string base64Image = jasonToString.BitmapToBase64String(bit1);
+                        string base64Image = jasonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
                         // An item joins its category only after its thumbnail has been encoded.
                         // Items with no image or with a failed encoding end up neither in the
                         // category nor in the saved JSON.
@@ -753,8 +748,7 @@ public partial class MainWindow : Window
                 {
                     // Frame extraction runs on the thread pool so that decoding video does not
                     // block the UI thread.
-                    var frame = await Task.Run(() => VideoFrameExtractor.GetFrame200(path));
-                    bitmapImage = frame;
+                    bitmapImage = await Task.Run(() => VideoFrameExtractor.GetFrame200(path));
                 }
 
                 await Application.Current.Dispatcher.InvokeAsync(() =>
@@ -842,9 +836,7 @@ public partial class MainWindow : Window
         var media = _mediaPlayer?.Media;
         if (media != null)
         {
-            string mrlPath = media.Mrl;
-            string decodedUri = new Uri(mrlPath).LocalPath; // This will handle decoding and also local paths
-            _path = decodedUri; // Now _path is the actual, clean file path
+            _path = new Uri(media.Mrl).LocalPath; // This will handle decoding and also local paths
             _path = stringConversions.ReplaceFirst(_path, '/', '\\');
             // Optional: log for debug
             Console.WriteLine("Now Playing Path: " + _path);
@@ -919,8 +911,7 @@ public partial class MainWindow : Window
             if (index + 1 < items.Count)
             {
                 finalIndex = index + 1;
-                var itemNext = items[index + 1];
-                var link = itemNext?.getLink();
+                var link = items[index + 1]?.getLink();
                 if (!String.IsNullOrEmpty(link))
                     mediaLink = link;
             }
@@ -931,9 +922,8 @@ public partial class MainWindow : Window
             // Prev wraps from the first item to the last one. Next has no such wrap, so at the
             // last item mediaLink stays null and the message box below is shown.
             var itemIndex = (index - 1 >= 0) ? index - 1 : items.Count - 1;
-            var itemNext = items[itemIndex];
             finalIndex = itemIndex;
-            var link = itemNext?.getLink();
+            var link = items[itemIndex]?.getLink();
             Console.WriteLine(link);
             if (!String.IsNullOrEmpty(link))
                 mediaLink = link;
@@ -945,7 +935,7 @@ public partial class MainWindow : Window
             PlayVideo(mediaLink);
             // finalIndex was set in whichever branch produced the media, so the title matches the
             // item that is now playing.
-            title.Text = items[finalIndex].Name.ToString();
+            title.Text = items[finalIndex].Name;
         }
         else
         {
@@ -967,8 +957,7 @@ public partial class MainWindow : Window
         RecivePlaylist();
         var jasonWriter = new Jason_Writer("Temp Data");
         List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
-        int i;
-        i = 0;
+        int i = 0;
         foreach (var item in items.getAllItems())
         {
             locPlaylist.Add(new locJasonPlaylist());
@@ -1014,8 +1003,7 @@ public partial class MainWindow : Window
         RecivePlaylist();
         var jasonWriter = new Jason_Writer("Temp Data");
         List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
-        int i;
-        i = 0;
+        int i = 0;
         foreach (var item in items.getAllItems())
         {
             locPlaylist.Add(new locJasonPlaylist());
@@ -1153,13 +1141,11 @@ public partial class MainWindow : Window
                         break;
 
                     case "⇚":
-                        var clickPrev = new RoutedEventArgs(ButtonBase.ClickEvent);
-                        this.prior.RaiseEvent(clickPrev);
+                        this.prior.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
                         break;
 
                     case "⇛":
-                        var clickNext = new RoutedEventArgs(ButtonBase.ClickEvent);
-                        this.next.RaiseEvent(clickNext);
+                        this.next.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
                         break;
                     case "●":
                         // The second BeginInvoke defers the decision until after any queued focus
@@ -1699,8 +1685,7 @@ public partial class MainWindow : Window
             StopProgressTimer();
         }
 
-        long timeMs = _mediaPlayer.Time;
-        ItemProgress_OnValueChangedMil(timeMs);
+        ItemProgress_OnValueChangedMil(_mediaPlayer.Time);
     }
 
     private void StartProgressTimer()
@@ -1957,11 +1942,7 @@ public partial class MainWindow : Window
         }
 
         // fallback
-        var fallback = FindFirstFocusableChild(visibleScrollViewer.Content as DependencyObject);
-        if (fallback != null)
-            return fallback;
-
-        return null;
+        return FindFirstFocusableChild(visibleScrollViewer.Content as DependencyObject);
     }
 
 
@@ -1986,9 +1967,7 @@ public partial class MainWindow : Window
 
         // Columns are estimated from the first child's width. 800 px divided by (150 + 5 + 5)
         // gives 5, and the result is never less than 1.
-        int columns = Math.Max(1, (int)(panelWidth / childWidth));
-
-        return columns;
+        return Math.Max(1, (int)(panelWidth / childWidth));
     }
 
     private static T FindAncestor<T>(DependencyObject current) where T : DependencyObject

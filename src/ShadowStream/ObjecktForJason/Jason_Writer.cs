@@ -84,19 +84,16 @@ namespace ShadowStream.ObjecktForJason
             }
 
             string jsonString = await File.ReadAllTextAsync(filePath);
-            var list = JsonConvert.DeserializeObject<List<locJasonPlaylist>>(jsonString);
-            return list ?? new List<locJasonPlaylist>();
+            return JsonConvert.DeserializeObject<List<locJasonPlaylist>>(jsonString) ?? new List<locJasonPlaylist>();
         }
 
 
         public async Task<List<string>> GetSavedPlaylistNamesAsync()
         {
-            string playlistFolder = _folderPath;
-
-            if (!Directory.Exists(playlistFolder))
+            if (!Directory.Exists(_folderPath))
                 return new List<string>();
 
-            var files = Directory.GetFiles(playlistFolder, "*.json");
+            var files = Directory.GetFiles(_folderPath, "*.json");
 
             var playlistNames = new List<string>();
 

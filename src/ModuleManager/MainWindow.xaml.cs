@@ -26,7 +26,7 @@ using NotNORREVIA_SideProjecktForNorrevia_FreeTime;
 using System.Windows.Media.Effects;
 using ShadowStream.Modules;
 using System.ComponentModel;
-using ShadowStream.ObjecktForJason;
+using ShadowStream.ObjecktForJson;
 using YourNamespace;
 
 namespace ModuleManager;
@@ -384,12 +384,12 @@ public partial class MainWindow : Window
             videoFiles = null;
             log.Log("files sorted");
 
-            var muviesJS = new List<locJason>();
-            var seriesJS = new List<locJason>();
-            var photosJS = new List<locJason>();
-            var musicJS = new List<locJason>();
+            var muviesJS = new List<locJson>();
+            var seriesJS = new List<locJson>();
+            var photosJS = new List<locJson>();
+            var musicJS = new List<locJson>();
 
-            var jasonToString = new ShadowStream.Modules.JasonToString();
+            var jsonToString = new ShadowStream.Modules.JsonToString();
 
             // Create items
             var movieItems = await ItemCreater(movies, "Muvie", false);
@@ -400,12 +400,12 @@ public partial class MainWindow : Window
                 {
                     try
                     {
-                        string base64Image = jasonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
+                        string base64Image = jsonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
                         // An item joins its category only after its thumbnail has been encoded.
                         // Items with no image or with a failed encoding end up neither in the
                         // category nor in the saved JSON.
                         Muvie.addItem(item);
-                        muviesJS.Add(new locJason
+                        muviesJS.Add(new locJson
                         {
                             path = item.getLink(), imageData = base64Image, type = item.getType()
                         });
@@ -431,9 +431,9 @@ public partial class MainWindow : Window
                 {
                     try
                     {
-                        string base64Image = jasonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
+                        string base64Image = jsonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
                         Serie.addItem(item);
-                        seriesJS.Add(new locJason
+                        seriesJS.Add(new locJson
                         {
                             path = item.getLink(), imageData = base64Image, type = item.getType()
                         });
@@ -459,9 +459,9 @@ public partial class MainWindow : Window
                 {
                     try
                     {
-                        string base64Image = jasonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
+                        string base64Image = jsonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
                         Photo.addItem(item);
-                        photosJS.Add(new locJason
+                        photosJS.Add(new locJson
                         {
                             path = item.getLink(), imageData = base64Image, type = item.getType()
                         });
@@ -487,9 +487,9 @@ public partial class MainWindow : Window
                 {
                     try
                     {
-                        string base64Image = jasonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
+                        string base64Image = jsonToString.BitmapToBase64String(ShadowStream.Modules.BitmapConversions.BitmapImageToBitmap(image));
                         Music.addItem(item);
-                        musicJS.Add(new locJason
+                        musicJS.Add(new locJson
                         {
                             path = item.getLink(), imageData = base64Image, type = item.getType()
                         });
@@ -509,24 +509,24 @@ public partial class MainWindow : Window
 
             log.Log("scan finished");
 
-            var jasonWriter = new Jason_Writer("Temp Data");
+            var jsonWriter = new Json_Writer("Temp Data");
             // "No" keeps the existing items, so each file keeps its saved entries before the new
             // ones.
             if (result == MessageBoxResult.No)
             {
-                muviesJS.InsertRange(0, await jasonWriter.LoadListAsync("Muvies"));
-                seriesJS.InsertRange(0, await jasonWriter.LoadListAsync("Series"));
-                photosJS.InsertRange(0, await jasonWriter.LoadListAsync("Photos"));
-                musicJS.InsertRange(0, await jasonWriter.LoadListAsync("Music"));
+                muviesJS.InsertRange(0, await jsonWriter.LoadListAsync("Muvies"));
+                seriesJS.InsertRange(0, await jsonWriter.LoadListAsync("Series"));
+                photosJS.InsertRange(0, await jsonWriter.LoadListAsync("Photos"));
+                musicJS.InsertRange(0, await jsonWriter.LoadListAsync("Music"));
             }
             // The four category files are written concurrently, each under its own name in the
             // same folder.
             var tasks = new List<Task>()
             {
-                jasonWriter.SaveList("Muvies", muviesJS),
-                jasonWriter.SaveList("Series", seriesJS),
-                jasonWriter.SaveList("Photos", photosJS),
-                jasonWriter.SaveList("Music", musicJS)
+                jsonWriter.SaveList("Muvies", muviesJS),
+                jsonWriter.SaveList("Series", seriesJS),
+                jsonWriter.SaveList("Photos", photosJS),
+                jsonWriter.SaveList("Music", musicJS)
             };
 
             await Task.WhenAll(tasks);
@@ -955,12 +955,12 @@ public partial class MainWindow : Window
         // under the playlist name.
         _playlists.SharedRefs.Add(items);
         RecivePlaylist();
-        var jasonWriter = new Jason_Writer("Temp Data");
-        List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
+        var jsonWriter = new Json_Writer("Temp Data");
+        List<locJsonPlaylist> locPlaylist = new List<locJsonPlaylist>();
         int i = 0;
         foreach (var item in items.getAllItems())
         {
-            locPlaylist.Add(new locJasonPlaylist());
+            locPlaylist.Add(new locJsonPlaylist());
 
             locPlaylist[i].name = item.Name;
             locPlaylist[i].path = item.Path;
@@ -968,7 +968,7 @@ public partial class MainWindow : Window
             i++;
         }
 
-        await SavePlaylist(jasonWriter, items.name, locPlaylist);
+        await SavePlaylist(jsonWriter, items.name, locPlaylist);
         Console.WriteLine("wrote" + items.name);
     }
 
@@ -1001,12 +1001,12 @@ public partial class MainWindow : Window
         }
 
         RecivePlaylist();
-        var jasonWriter = new Jason_Writer("Temp Data");
-        List<locJasonPlaylist> locPlaylist = new List<locJasonPlaylist>();
+        var jsonWriter = new Json_Writer("Temp Data");
+        List<locJsonPlaylist> locPlaylist = new List<locJsonPlaylist>();
         int i = 0;
         foreach (var item in items.getAllItems())
         {
-            locPlaylist.Add(new locJasonPlaylist());
+            locPlaylist.Add(new locJsonPlaylist());
 
             locPlaylist[i].name = item.Name;
             locPlaylist[i].path = item.Path;
@@ -1014,7 +1014,7 @@ public partial class MainWindow : Window
             i++;
         }
 
-        await SavePlaylist(jasonWriter, items.name, locPlaylist);
+        await SavePlaylist(jsonWriter, items.name, locPlaylist);
         Console.WriteLine("faf updated");
         // Invoke is used because this overload can be called from outside the UI thread, and the
         // Home panels have to be rebuilt there.
@@ -1030,11 +1030,11 @@ public partial class MainWindow : Window
     /// <summary>
     /// Writes the playlist under its name; a failure is shown and logged.
     /// </summary>
-    private async Task SavePlaylist(Jason_Writer jasonWriter, string name, List<locJasonPlaylist> locPlaylist)
+    private async Task SavePlaylist(Json_Writer jsonWriter, string name, List<locJsonPlaylist> locPlaylist)
     {
         try
         {
-            await jasonWriter.SavePlaylistListAsync(name, locPlaylist);
+            await jsonWriter.SavePlaylistListAsync(name, locPlaylist);
         }
         catch (Exception ex)
         {
@@ -1453,15 +1453,15 @@ public partial class MainWindow : Window
     {
         try
         {
-            var jasonWriter = new Jason_Writer("Temp Data");
+            var jsonWriter = new Json_Writer("Temp Data");
 
-            var muvies = await jasonWriter.LoadListAsync("Muvies");
-            var series = await jasonWriter.LoadListAsync("Series");
-            var photos = await jasonWriter.LoadListAsync("Photos");
-            var music = await jasonWriter.LoadListAsync("Music");
+            var muvies = await jsonWriter.LoadListAsync("Muvies");
+            var series = await jsonWriter.LoadListAsync("Series");
+            var photos = await jsonWriter.LoadListAsync("Photos");
+            var music = await jsonWriter.LoadListAsync("Music");
             // Favorites are stored as paths only. Each one is swapped for its entry in the main
             // lists, matched case-insensitively, to get the thumbnail and type back.
-            var favorites = await jasonWriter.LoadListAsync("Favorit");
+            var favorites = await jsonWriter.LoadListAsync("Favorit");
             // One progress step per saved entry across all five lists, reported from
             // CreateItemsFromJson.
             progressScann = new ProgressBar("Reading saved data", muvies.Count + series.Count+photos.Count+music.Count+favorites.Count);
@@ -1481,7 +1481,7 @@ public partial class MainWindow : Window
             var allLocs = muvies.Concat(series).Concat(photos).Concat(music).ToList();
 
             // When adding favorites:
-            var enrichedFavorites = new List<locJason>();
+            var enrichedFavorites = new List<locJson>();
 
             foreach (var fav in favorites)
             {
@@ -1505,12 +1505,12 @@ public partial class MainWindow : Window
             Favorites.addItems(FavoriteItems);
 
 
-            var playlistNames = await jasonWriter.GetSavedPlaylistNamesAsync();
+            var playlistNames = await jsonWriter.GetSavedPlaylistNamesAsync();
 
             foreach (var playlistName in playlistNames)
             {
-                var playlistEntries = await jasonWriter.LoadPlaylistListAsync(playlistName);
-                var matchedLocs = new List<locJason>();
+                var playlistEntries = await jsonWriter.LoadPlaylistListAsync(playlistName);
+                var matchedLocs = new List<locJson>();
 
                 foreach (var entry in playlistEntries)
                 {
@@ -1549,16 +1549,16 @@ public partial class MainWindow : Window
         }
     }
     
-    private List<Obj.Item> CreateItemsFromJson(List<locJason> jsonItems) =>
+    private List<Obj.Item> CreateItemsFromJson(List<locJson> jsonItems) =>
     CreateItemsFromJson(jsonItems, false, false);
 
-    private List<Obj.Item> CreateItemsFromJson(List<locJason> jsonItems, bool isPhoto) =>
+    private List<Obj.Item> CreateItemsFromJson(List<locJson> jsonItems, bool isPhoto) =>
         CreateItemsFromJson(jsonItems, isPhoto, false);
 
-    private List<Obj.Item> CreateItemsFromJson(List<locJason> jsonItems, bool isPhoto, bool isMusic)
+    private List<Obj.Item> CreateItemsFromJson(List<locJson> jsonItems, bool isPhoto, bool isMusic)
     {
         var items = new List<Obj.Item>();
-        var jasonConvert = new ShadowStream.Modules.JasonToString();
+        var jsonConvert = new ShadowStream.Modules.JsonToString();
         foreach (var json in jsonItems)
         {
             BitmapImage? image = null;
@@ -1571,7 +1571,7 @@ public partial class MainWindow : Window
                 if (!string.IsNullOrEmpty(json.imageData))
                 {
                     image = ShadowStream.Modules.BitmapConversions.BitmapToBitmapImage(
-                        jasonConvert.Base64StringToBitmap(json.imageData));
+                        jsonConvert.Base64StringToBitmap(json.imageData));
                 }
                 else if (isMusic)
                 {

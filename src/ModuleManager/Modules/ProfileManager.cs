@@ -28,7 +28,7 @@ namespace ModuleManager.Modules
             }
         }
 
-        private class ProfileJason
+        private class ProfileJson
         {
             public string name;
             public string imageData;
@@ -39,27 +39,27 @@ namespace ModuleManager.Modules
         /// </summary>
         public static List<UserProfile> LoadProfiles()
         {
-            var jasonToString = new JasonToString();
+            var jsonToString = new JsonToString();
             return LoadSaved().Select(saved => new UserProfile(saved.name,
-                BitmapConversions.BitmapToBitmapImage(jasonToString.Base64StringToBitmap(saved.imageData)))).ToList();
+                BitmapConversions.BitmapToBitmapImage(jsonToString.Base64StringToBitmap(saved.imageData)))).ToList();
         }
 
         public static void SaveUserProfile(UserProfile profile)
         {
             var profiles = LoadSaved();
-            profiles.Add(new ProfileJason
+            profiles.Add(new ProfileJson
             {
                 name = profile.Name,
-                imageData = new JasonToString().BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(profile.ProfilePicture))
+                imageData = new JsonToString().BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(profile.ProfilePicture))
             });
             File.WriteAllText(profilesFile, JsonConvert.SerializeObject(profiles, Formatting.Indented));
         }
 
-        private static List<ProfileJason> LoadSaved()
+        private static List<ProfileJson> LoadSaved()
         {
             if (!File.Exists(profilesFile))
-                return new List<ProfileJason>();
-            return JsonConvert.DeserializeObject<List<ProfileJason>>(File.ReadAllText(profilesFile)) ?? new List<ProfileJason>();
+                return new List<ProfileJson>();
+            return JsonConvert.DeserializeObject<List<ProfileJson>>(File.ReadAllText(profilesFile)) ?? new List<ProfileJson>();
         }
     }
 }

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace ShadowStream.Modules
 {
-    public class JasonToString
+    public class JsonToString
     {
 
         /// <summary>

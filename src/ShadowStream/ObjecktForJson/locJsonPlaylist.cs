@@ -1,12 +1,12 @@
 using Newtonsoft.Json;
 
 
-namespace ShadowStream.ObjecktForJason
+namespace ShadowStream.ObjecktForJson
 {
     /// <summary>
     /// Entry of a saved playlist; the properties become the JSON keys.
     /// </summary>
-    public class locJasonPlaylist
+    public class locJsonPlaylist
     {
         public string name { get; set; }
         public string type { get; set; }

@@ -5,17 +5,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
-namespace ShadowStream.ObjecktForJason
+namespace ShadowStream.ObjecktForJson
 {
     /// <summary>
     /// Stores lists as indented JSON files named "&lt;listName&gt;.json" under a folder in the
     /// current working directory.
     /// </summary>
-    public class Jason_Writer
+    public class Json_Writer
     {
         private readonly string _folderPath;
          
-        public Jason_Writer(string folderName = "Temp Data")
+        public Json_Writer(string folderName = "Temp Data")
         {
             _folderPath = Path.Combine(Environment.CurrentDirectory, folderName);
             if (!Directory.Exists(_folderPath))
@@ -25,7 +25,7 @@ namespace ShadowStream.ObjecktForJason
         /// <summary>
         /// An existing file with the same name is overwritten.
         /// </summary>
-        public async Task SaveList(string listName, List<locJason> list)
+        public async Task SaveList(string listName, List<locJson> list)
         {
             Console.WriteLine($"Saving JSON list '{listName}' with {list.Count} items.");
             foreach (var item in list)
@@ -42,14 +42,14 @@ namespace ShadowStream.ObjecktForJason
         /// <summary>
         /// A missing file or a file holding "null" both give an empty list; malformed JSON throws.
         /// </summary>
-        public async Task<List<locJason>> LoadListAsync(string listName)
+        public async Task<List<locJson>> LoadListAsync(string listName)
         {
             string filePath = Path.Combine(_folderPath, listName + ".json");
             if (!File.Exists(filePath))
-                return new List<locJason>();
+                return new List<locJson>();
 
             string jsonString = await File.ReadAllTextAsync(filePath);
-            return JsonConvert.DeserializeObject<List<locJason>>(jsonString) ?? new List<locJason>();
+            return JsonConvert.DeserializeObject<List<locJson>>(jsonString) ?? new List<locJson>();
         }
 
         public bool ListExists(string listName)
@@ -60,7 +60,7 @@ namespace ShadowStream.ObjecktForJason
 
 
 
-        public async Task SavePlaylistListAsync(string listName, List<locJasonPlaylist> list)
+        public async Task SavePlaylistListAsync(string listName, List<locJsonPlaylist> list)
         {
             Console.WriteLine($"Saving playlist list '{listName}' with {list.Count} items.");
             foreach (var item in list)
@@ -74,17 +74,17 @@ namespace ShadowStream.ObjecktForJason
             Console.WriteLine("Saved JSON to: " + filePath);
         }
 
-        public async Task<List<locJasonPlaylist>> LoadPlaylistListAsync(string listName)
+        public async Task<List<locJsonPlaylist>> LoadPlaylistListAsync(string listName)
         {
             string filePath = Path.Combine(_folderPath, listName + ".json");
             if (!File.Exists(filePath))
             {
                 Console.WriteLine($"List file '{filePath}' not found. Returning empty list.");
-                return new List<locJasonPlaylist>();
+                return new List<locJsonPlaylist>();
             }
 
             string jsonString = await File.ReadAllTextAsync(filePath);
-            return JsonConvert.DeserializeObject<List<locJasonPlaylist>>(jsonString) ?? new List<locJasonPlaylist>();
+            return JsonConvert.DeserializeObject<List<locJsonPlaylist>>(jsonString) ?? new List<locJsonPlaylist>();
         }
 
 

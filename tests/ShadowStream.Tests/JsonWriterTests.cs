@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using ShadowStream.ObjecktForJason;
+using ShadowStream.ObjecktForJson;
 using Xunit;
 
 namespace ShadowStream.Tests
 {
-    // Jason_Writer writes under the current folder, which these tests move to a folder of their
+    // Json_Writer writes under the current folder, which these tests move to a folder of their
     // own, away from the program's folder.
-    public class JasonWriterTests : IDisposable
+    public class JsonWriterTests : IDisposable
     {
         private readonly string previousFolder = Environment.CurrentDirectory;
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "jason-" + Guid.NewGuid().ToString("N"));
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "json-" + Guid.NewGuid().ToString("N"));
 
-        public JasonWriterTests()
+        public JsonWriterTests()
         {
             Directory.CreateDirectory(folder);
             Environment.CurrentDirectory = folder;
@@ -30,15 +30,15 @@ namespace ShadowStream.Tests
         [Fact]
         public async Task SavedListComesBackAndAListNeverSavedIsEmpty()
         {
-            var writer = new Jason_Writer("Temp Data");
-            var muvies = new List<locJason>
+            var writer = new Json_Writer("Temp Data");
+            var muvies = new List<locJson>
             {
-                new locJason { path = @"C:\Videos\a.mp4", imageData = "iVBORw0KGgo=", type = "Muvie" },
-                new locJason { path = @"M:/Media\b.mkv", imageData = null, type = "Muvie" }
+                new locJson { path = @"C:\Videos\a.mp4", imageData = "iVBORw0KGgo=", type = "Muvie" },
+                new locJson { path = @"M:/Media\b.mkv", imageData = null, type = "Muvie" }
             };
 
             await writer.SaveList("Muvies", muvies);
-            var loaded = await new Jason_Writer("Temp Data").LoadListAsync("Muvies");
+            var loaded = await new Json_Writer("Temp Data").LoadListAsync("Muvies");
 
             Assert.Equal(muvies.Select(j => (j.path, j.imageData, j.type)), loaded.Select(j => (j.path, j.imageData, j.type)));
             Assert.Empty(await writer.LoadListAsync("Series"));
@@ -48,18 +48,18 @@ namespace ShadowStream.Tests
         public async Task SavedPlaylistIsNamedAndReadBackButTheLibraryListsAreNot()
         {
             Assert.NotEqual(Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd('/', '\\'), folder);
-            var writer = new Jason_Writer("Temp Data");
-            var playlist = new List<locJasonPlaylist>
+            var writer = new Json_Writer("Temp Data");
+            var playlist = new List<locJsonPlaylist>
             {
-                new locJasonPlaylist { name = "a.mp4", type = "Muvie", path = @"C:\Videos\a.mp4" }
+                new locJsonPlaylist { name = "a.mp4", type = "Muvie", path = @"C:\Videos\a.mp4" }
             };
             foreach (string list in new[] { "Muvies", "Series", "Photos", "Music" })
-                await writer.SaveList(list, new List<locJason>());
+                await writer.SaveList(list, new List<locJson>());
             await writer.SavePlaylistListAsync("Favorit", playlist);
 
             await writer.SavePlaylistListAsync("Evening", playlist);
 
-            var names = await new Jason_Writer("Temp Data").GetSavedPlaylistNamesAsync();
+            var names = await new Json_Writer("Temp Data").GetSavedPlaylistNamesAsync();
             var loaded = await writer.LoadPlaylistListAsync(names.Single());
             Assert.Equal("Evening", names.Single());
             Assert.Equal(playlist.Select(p => (p.name, p.type, p.path)), loaded.Select(p => (p.name, p.type, p.path)));

@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
 
 
-namespace ShadowStream.ObjecktForJason {
+namespace ShadowStream.ObjecktForJson {
     /// <summary>
     /// Entry of a saved category list; imageData holds the thumbnail as a Base64 PNG.
     /// </summary>
-    public class locJason()
+    public class locJson()
     {
         public string path;
         public string imageData;

@@ -1,12 +1,12 @@
 using Newtonsoft.Json;
-using ShadowStream.ObjecktForJason;
+using ShadowStream.ObjecktForJson;
 
-namespace ShadowStream.ObjecktForJason
+namespace ShadowStream.ObjecktForJson
 {
     /// <summary>
     /// Field names are lower case and are used as the JSON property names.
     /// </summary>
-    public class DBJason()
+    public class DBJson()
     {   
         public string name;
         public string path;

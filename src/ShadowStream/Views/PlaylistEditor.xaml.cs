@@ -105,7 +105,7 @@ namespace ShadowStream.Views
 
         private void Return_Click(object sender, RoutedEventArgs e)
         {
-            // Calls the owner with no argument; the window stays open.
+            // Calls the owner with no argument, which closes this editor.
             if (Owner is ModuleManager.MainWindow mw) { mw.RecivePlaylist(); };
         }
 
